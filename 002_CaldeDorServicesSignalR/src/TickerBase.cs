@@ -1,0 +1,86 @@
+using System;
+using System.Timers;
+using Microsoft.AspNet.SignalR.Hubs;
+
+namespace CaldeDor.Services.SignalR
+{
+    public abstract class TickerBase
+    {
+        private readonly Timer _timer;
+        private readonly object _update = new object();
+        private volatile bool _updating;
+
+        protected TickerBase(IHubConnectionContext<dynamic> clients)
+        {
+            Clients = clients;
+
+            // UpdateInterval and ForceStart are read here, before the derived constructor body
+            // runs, so overrides must not depend on derived-class fields set in that constructor.
+            _timer = new Timer(UpdateInterval.TotalMilliseconds);
+            _timer.Elapsed += OnTimerElapsed;
+            _timer.AutoReset = true;
+
+            if (ForceStart)
+            {
+                Start();
+            }
+        }
+
+        protected abstract void GetAndSendData(object state = null);
+
+        protected abstract TimeSpan UpdateInterval { get; }
+
+        protected IHubConnectionContext<dynamic> Clients { get; set; }
+
+        private void OnTimerElapsed(object sender, ElapsedEventArgs e)
+        {
+            // Elapsed fires on a thread-pool thread; the signal time becomes the state passed to
+            // GetAndSendData.
+            OnTimerUpdate(e.SignalTime);
+        }
+
+        private void OnTimerUpdate(Object state)
+        {
+            // Overlapping ticks wait on this lock, so only one GetAndSendData runs at a time.
+            lock (_update)
+            {
+                if (_updating)
+                {
+                    return;
+                }
+
+                _updating = true;
+
+                GetAndSendData(state);
+
+                _updating = false;
+            }
+        }
+
+        protected virtual bool ForceStart
+        {
+            get { return true; }
+        }
+        public virtual void SuppressUpdate(Object state = null)
+        {
+            // Runs the update on the caller's thread under the same lock as timer ticks.
+            OnTimerUpdate(state);
+        }
+
+        public void Start()
+        {
+            if (!_timer.Enabled)
+            {
+                _timer.Start();
+            }
+        }
+
+        public void Stop()
+        {
+            if (_timer.Enabled)
+            {
+                _timer.Stop();
+            }
+        }
+    }
+}

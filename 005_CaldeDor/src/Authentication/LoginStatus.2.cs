@@ -1,0 +1,24 @@
+namespace CaldeDor.Authentication
+{
+    /// <summary>
+    /// Represents the result of a login attempt
+    /// </summary>
+    public class LoginStatus
+    {
+        /// <summary>
+        /// True if the login was successful; otherwise False.
+        /// </summary>
+        public bool Success { get; set; }
+
+        /// <summary>
+        /// The reason why the login failed.
+        /// </summary>
+        public LoginFailedReasons FailedReason { get; set; }
+
+        /// <summary>
+        /// The detailed reson for login failed.
+        /// </summary>
+        public string ErrorMessage { get; set; }
+    }
+
+}

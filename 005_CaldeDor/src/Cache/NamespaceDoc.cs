@@ -1,0 +1,11 @@
+using System.Security.Permissions;
+
+namespace CaldeDor.Cache
+{
+    /// <summary>
+    /// Add documentation fo the caldeDor.Cache namespace.
+    /// </summary>
+    internal class NamespaceDoc
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace CaldeDor.Date
+{
+    class NamespaceDoc
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace CaldeDor.Diagnostics
+{
+    public enum MessageCategory
+    {
+        Undefined,
+        Info,
+        Warning,
+        Error
+    }
+}

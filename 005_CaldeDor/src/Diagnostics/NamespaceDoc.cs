@@ -1,0 +1,6 @@
+namespace CaldeDor.Diagnostics
+{
+    class NamespaceDoc
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace CaldeDor
+{
+    public interface IExceptionOperationResult:IOperationResult
+    {
+        System.Exception Exception { get; set; }
+    }
+}
