@@ -218,7 +218,8 @@ namespace CaldeDor.Dataspace
             using (var csv = new CsvWriter<DataPoint>(
                  x => filename,
                  x => dimensions.Select(d => x[d]).ToArray(),
-                 dimensions))
+                 dimensions,
+                 false))
             {
                 foreach (var dp in dps)
                 {

@@ -3,13 +3,8 @@ namespace CaldeDor.Authentication
     /// <summary>
     /// Represents the result of a login attempt
     /// </summary>
-    public class LoginStatus
+    public partial class LoginStatus
     {
-        /// <summary>
-        /// True if the login was successful; otherwise False.
-        /// </summary>
-        public bool Success { get; set; }
-
         /// <summary>
         /// The reason why the login failed.
         /// </summary>

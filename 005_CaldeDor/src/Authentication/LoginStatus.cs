@@ -19,7 +19,7 @@ namespace CaldeDor.Authentication
 	/// time</li>
 	/// </ul>
 	/// </summary>
-	public class LoginStatus
+	public partial class LoginStatus
 	{
 		/// <summary>
 		/// Gets or sets a value indicating whether the login was successful.

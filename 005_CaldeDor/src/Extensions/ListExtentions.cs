@@ -184,7 +184,7 @@ namespace CaldeDor.Extensions {
     /// <summary>
     /// Compare two collections and checking that they contain the same variety and count of elements
     /// </summary>
-    public static bool AreEquivalentCollections<T>(IEnumerable<T> left, IEnumerable<T> right) {
+    public static bool AreEquivalentCollections<T>(this IEnumerable<T> left, IEnumerable<T> right) {
 
       //Incoming arguments checks:
       if (left == null || right == null) { return false; }
