@@ -30,13 +30,13 @@ namespace CaldeDor.Csv
             {
                 var s = o.ToString();
 
-                if (s.Contains(',') || s.Contains('"'))
-                {
-                    return "\"" + o.ToString().Replace("\"", "\"\"") + "\"";
-                }
-                else if (o is IEnumerable)
+                if (o is IEnumerable)
                 {
                     return ToCsvString(o.SerializeToJson());
+                }
+                else if (s.Contains(',') || s.Contains('"'))
+                {
+                    return "\"" + o.ToString().Replace("\"", "\"\"") + "\"";
                 }
                 else
                 {
