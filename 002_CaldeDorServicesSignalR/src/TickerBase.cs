@@ -41,8 +41,14 @@ namespace CaldeDor.Services.SignalR
 
         private void OnTimerUpdate(Object state)
         {
-            // Overlapping ticks wait on this lock, so only one GetAndSendData runs at a time.
-            lock (_update)
+            // A tick that comes while an update holds this lock is skipped, so only one
+            // GetAndSendData runs at a time.
+            if (!System.Threading.Monitor.TryEnter(_update))
+            {
+                return;
+            }
+
+            try
             {
                 if (_updating)
                 {
@@ -54,6 +60,10 @@ namespace CaldeDor.Services.SignalR
                 GetAndSendData(state);
 
                 _updating = false;
+            }
+            finally
+            {
+                System.Threading.Monitor.Exit(_update);
             }
         }
 
