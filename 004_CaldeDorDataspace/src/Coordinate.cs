@@ -122,7 +122,7 @@ namespace CaldeDor.Dataspace
             unchecked
             {
                 int result;
-                var values = Value as IEnumerable<object>;
+                var values = Value.AsObjectsCollection();
                 if (values != null)
                 {
                     result = values.Aggregate(0, (current, item) => current ^ item.GetHashCode());
