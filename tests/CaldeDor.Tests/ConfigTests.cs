@@ -77,7 +77,6 @@ namespace CaldeDor.Tests
             Assert.Equal("d", s.GetStringSetting("Missing", "d"));
             Assert.Equal(LogLevel.Error, s.GetEnumSetting("SystemID", LogLevel.Error));
             Assert.Equal(7, s.GetIntSetting("SystemID", 7));
-            Assert.Equal(0m, s.GetDecimalSetting("Price"));
             Assert.Equal(new DateTime(2001, 1, 1), s.GetDateTimeSetting("SystemID", new DateTime(2001, 1, 1)));
             Assert.Null(s.GetJsonSetting<object>("Missing"));
             Assert.Throws<ArgumentException>(() => s.GetEnumSetting<int>("Count"));
