@@ -60,7 +60,7 @@ namespace CaldeDor.Csv
             var fields = new Dictionary<string,string>();
             for(int i=0;i<this.columnNames.Count();i++)
             {
-                fields.Add(this.columnNames[i],values[i]);
+                fields.Add(this.columnNames[i],i<values.Length?values[i]:null);
             }
             return fromCsv(fields);
         }

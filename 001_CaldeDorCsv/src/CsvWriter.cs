@@ -15,9 +15,9 @@ namespace CaldeDor.Csv
 
         public void Write(T p)
         {
-            if(!this.writerBlock.Post(p))
+            if(!this.writerBlock.Post(p) && !DataflowBlock.SendAsync(this.writerBlock,p).Result)
             {
-                DataflowBlock.SendAsync(this.writerBlock,p).Wait();
+                throw new InvalidOperationException("The record was not written.", this.writerBlock.Completion.Exception);
             }
         }
 
@@ -31,7 +31,8 @@ namespace CaldeDor.Csv
 
                 var writer = writers.GetOrAdd(filename,x=>{var sw = new StreamWriter(filename,append);
                                                             sw.AutoFlush = true;
-                                                            sw.WriteLine(csvConverter.ToCsvString(header));
+                                                            if (sw.BaseStream.Length == 0)
+                                                                sw.WriteLine(csvConverter.ToCsvString(header));
                                                             return sw;
                                                         });
                 var fields = toCsv(p);

@@ -43,7 +43,7 @@ namespace CaldeDor.Tests
             var dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             var kept = Path.Combine(dir, "a.csv");
-            File.WriteAllText(kept, "old\n");
+            File.WriteAllText(kept, "\"Name\",\"N\"\n\"a\",0\n");
 
             using (var writer = new CsvWriter<Tuple<string, int>>(t => Path.Combine(dir, t.Item1 + ".csv"),
                 t => new object[] { t.Item1, t.Item2 }, new[] { "Name", "N" }, true))
@@ -53,7 +53,7 @@ namespace CaldeDor.Tests
                 writer.Write(Tuple.Create("a", 3));
             }
 
-            Assert.Equal(new[] { "old", "\"Name\",\"N\"", "\"a\",1", "\"a\",3" }, File.ReadAllLines(kept));
+            Assert.Equal(new[] { "\"Name\",\"N\"", "\"a\",0", "\"a\",1", "\"a\",3" }, File.ReadAllLines(kept));
             Assert.Equal(new[] { "\"Name\",\"N\"", "\"b\",2" }, File.ReadAllLines(Path.Combine(dir, "b.csv")));
 
             using (var writer = new CsvWriter<int>(n => kept, n => new object[] { n }, new[] { "N" }, false))
