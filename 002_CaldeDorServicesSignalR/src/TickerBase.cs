@@ -57,9 +57,14 @@ namespace CaldeDor.Services.SignalR
 
                 _updating = true;
 
-                GetAndSendData(state);
-
-                _updating = false;
+                try
+                {
+                    GetAndSendData(state);
+                }
+                finally
+                {
+                    _updating = false;
+                }
             }
             finally
             {

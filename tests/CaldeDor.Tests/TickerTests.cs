@@ -18,6 +18,7 @@ namespace CaldeDor.Tests
     {
         public readonly ConcurrentQueue<Tuple<object, int>> Updates = new ConcurrentQueue<Tuple<object, int>>();
         public ManualResetEventSlim Gate = new ManualResetEventSlim(true);
+        public bool Fail;
 
         public TestTicker(IHubConnectionContext<dynamic> clients) : base(clients) { }
 
@@ -25,6 +26,7 @@ namespace CaldeDor.Tests
 
         protected override void GetAndSendData(object state = null)
         {
+            if (Fail) { Fail = false; throw new InvalidOperationException("no data"); }
             Updates.Enqueue(Tuple.Create(state, Thread.CurrentThread.ManagedThreadId));
             Clients.All.tick(state);
             Gate.Wait();
@@ -48,6 +50,8 @@ namespace CaldeDor.Tests
             Thread.Sleep(200);
             Assert.Equal(count, ticker.Updates.Count);
 
+            ticker.Fail = true;
+            Assert.Throws<InvalidOperationException>(() => ticker.SuppressUpdate("fails"));
             ticker.SuppressUpdate("now");
             var last = ticker.Updates.ToArray()[count];
             Assert.Equal("now", last.Item1);
