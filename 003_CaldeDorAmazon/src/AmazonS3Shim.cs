@@ -61,6 +61,7 @@ namespace CaldeDor.Amazon
                         memoryStream.Dispose();
                         throw;
                     }
+                    memoryStream.Position = 0;
                     return memoryStream;
                 }
             }

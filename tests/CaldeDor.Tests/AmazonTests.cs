@@ -82,6 +82,8 @@ namespace CaldeDor.Tests
 
             using (var file = AmazonS3Shim.GetFile(AmazonS3Shim.Bucket.DispatchManifestTemplates, "templates/a.csv"))
                 Assert.Equal(bytes, file.ToArray());
+            using (var file = AmazonS3Shim.GetFile(AmazonS3Shim.Bucket.DispatchManifestTemplates, "templates/a.csv"))
+                Assert.Equal("manifest,1\n", new StreamReader(file).ReadToEnd());
 
             Assert.Throws<AmazonS3Exception>(() => AmazonS3Shim.GetFile(AmazonS3Shim.Bucket.DispatchManifestTemplatesDev, "missing"));
         }
