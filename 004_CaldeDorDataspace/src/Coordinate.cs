@@ -125,7 +125,7 @@ namespace CaldeDor.Dataspace
                 var values = Value.AsObjectsCollection();
                 if (values != null)
                 {
-                    result = values.Aggregate(0, (current, item) => current ^ item.GetHashCode());
+                    result = values.Aggregate(0, (current, item) => current ^ (item != null ? item.GetHashCode() : 0));
                 }
                 else
                 {

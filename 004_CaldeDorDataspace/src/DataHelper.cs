@@ -29,8 +29,12 @@ namespace CaldeDor.Dataspace
         /// </returns>
         public static IEnumerable<DataPoint> ReadCsv(string filename, Func<string, object> recognizeString = null)
         {
+            // Each enumeration opens the file again, as the stream overload closes it when done.
             var stream = new FileStream(filename, FileMode.Open, FileAccess.Read);
-            return ReadCsv(stream, recognizeString);
+            foreach (var dataPoint in ReadCsv(stream, recognizeString))
+            {
+                yield return dataPoint;
+            }
         }
 
         /// <summary>
@@ -245,19 +249,20 @@ namespace CaldeDor.Dataspace
         /// <returns>Values which combined of points.</returns>
         public static IEnumerable<DataPoint> Join(this IEnumerable<DataPoint> pointsA, IEnumerable<DataPoint> pointsB, string keyDimensionA, string keyDimensionB, string prefixA, string prefixB, bool leftJoin)
         {
-            var dataA = pointsA.ToDictionary(dp => dp[keyDimensionA]);
-            var dataB = pointsB.ToDictionary(dp => dp[keyDimensionB]);
+            // Each point of A meets every point of B with its key; a point without the key meets none.
+            var dataA = pointsA.Select(dp => new KeyValuePair<object, DataPoint>(dp[keyDimensionA], dp));
+            var dataB = pointsB.ToLookup(dp => dp[keyDimensionB]);
             foreach (var dp in dataA)
             {
-                DataPoint peerDataPoint;
+                IEnumerable<DataPoint> peerDataPoints;
                 object key = dp.Key;
-                if (dataB.ContainsKey(key))
+                if (key != null && dataB.Contains(key))
                 {
-                    peerDataPoint = dataB[key];
+                    peerDataPoints = dataB[key];
                 }
                 else if(leftJoin)
                 {
-                    peerDataPoint = null;
+                    peerDataPoints = new DataPoint[] { null };
                 }
                 else
                 {
@@ -266,14 +271,17 @@ namespace CaldeDor.Dataspace
                 
                 var dataPoint = dp.Value;
 
-                var coordinates = new List<Coordinate>();
-
-                if (peerDataPoint != null)
+                foreach (var peerDataPoint in peerDataPoints)
                 {
-                    coordinates.AddRange(peerDataPoint.Coordinates.Select(x => new Coordinate(prefixB + x.Dimension, x.Value)));
+                    var coordinates = new List<Coordinate>();
+
+                    if (peerDataPoint != null)
+                    {
+                        coordinates.AddRange(peerDataPoint.Coordinates.Select(x => new Coordinate(prefixB + x.Dimension, x.Value)));
+                    }
+                    coordinates.AddRange(dataPoint.Coordinates.Select(x => new Coordinate(prefixA + x.Dimension, x.Value)));
+                    yield return new DataPoint(coordinates);
                 }
-                coordinates.AddRange(dataPoint.Coordinates.Select(x => new Coordinate(prefixA + x.Dimension, x.Value)));
-                yield return new DataPoint(coordinates);
             }
         }
 

@@ -47,7 +47,9 @@ namespace CaldeDor.Tests
             Assert.DoesNotContain("EMPTY", dp.GetDimensions());
 
             points.SaveCsv(output);
-            Assert.True(points.SequenceEqual(DataHelper.ReadCsv(output)));
+            var read = DataHelper.ReadCsv(output);
+            Assert.Single(read);
+            Assert.True(points.SequenceEqual(read));
             using (var stream = File.OpenRead(output))
                 Assert.True(points.SequenceEqual(DataHelper.ReadCsv(stream)));
         }
@@ -89,6 +91,11 @@ namespace CaldeDor.Tests
             Assert.Equal(1.5m, inner[0]["p.Price"]);
             Assert.Equal(2, left.Length);
             Assert.Equal(new[] { "S.ITEM", "S.QTY" }, left[1].GetDimensions());
+
+            var morePrices = prices.Concat(new[] { Point("{\"Product\":\"Tea\",\"Price\":2}"), Point("{\"Price\":7}") });
+            var moreStock = stock.Concat(new[] { Point("{\"Qty\":9}") });
+            Assert.Equal(new object[] { 1.5m, 2L }, moreStock.InnerJoin(morePrices, "Item", "Product", "s.", "p.").Select(p => p["p.Price"]));
+            Assert.Equal(new object[] { 1.5m, 2L, null, null }, moreStock.LeftJoin(morePrices, "Item", "Product", "s.", "p.").Select(p => p["p.Price"]));
         }
 
         [Fact]
