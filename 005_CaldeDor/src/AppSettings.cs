@@ -64,19 +64,19 @@ namespace CaldeDor
             return Enum.TryParse(val, true, out enumVal) ? enumVal : defaultValue;
         }
 
-        public int GetIntSetting(string key, int defaultValue = default(int), NumberStyles style = NumberStyles.None, Configuration.IAdvancedConfigurationParameters parameters = null)
+        public int GetIntSetting(string key, int defaultValue = default(int), NumberStyles style = NumberStyles.Integer, Configuration.IAdvancedConfigurationParameters parameters = null)
         {
             int val;
             return int.TryParse(DraririxConfig.InternalProvider.AppSetting(key, parameters), style, Culture, out val) ? val : defaultValue;
         }
 
-        public long GetLongSetting(string key, long defaultValue = default(long), NumberStyles style = NumberStyles.None, Configuration.IAdvancedConfigurationParameters parameters = null)
+        public long GetLongSetting(string key, long defaultValue = default(long), NumberStyles style = NumberStyles.Integer, Configuration.IAdvancedConfigurationParameters parameters = null)
         {
             long val;
             return long.TryParse(DraririxConfig.InternalProvider.AppSetting(key, parameters), style, Culture, out val) ? val : defaultValue;
         }
 
-        public decimal GetDecimalSetting(string key, decimal defaultValue = default(decimal), NumberStyles style = NumberStyles.None, Configuration.IAdvancedConfigurationParameters parameters = null)
+        public decimal GetDecimalSetting(string key, decimal defaultValue = default(decimal), NumberStyles style = NumberStyles.Number, Configuration.IAdvancedConfigurationParameters parameters = null)
         {
             decimal val;
             return decimal.TryParse(DraririxConfig.InternalProvider.AppSetting(key, parameters), style, Culture, out val) ? val : defaultValue;

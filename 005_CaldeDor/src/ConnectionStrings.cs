@@ -15,9 +15,10 @@ namespace CaldeDor
 
         public bool SetString(string key, string value, Configuration.IAdvancedConfigurationParameters parameters = null)
         {
-            if (DraririxConfig.UseCache)
+            var saved = DraririxConfig.InternalProvider.Save(key, value, Configuration.ConfigurationSections.ConnectionString, parameters);
+            if (saved && DraririxConfig.UseCache)
                 SetCached(key, value);
-            return DraririxConfig.InternalProvider.Save(key, value, Configuration.ConfigurationSections.ConnectionString, parameters);
+            return saved;
         }
     }
 }

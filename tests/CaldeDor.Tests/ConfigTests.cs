@@ -60,7 +60,7 @@ namespace CaldeDor.Tests
             Assert.Equal(LogLevel.Debug, s.GetEnumSetting<LogLevel>("logLevel"));
             Assert.Equal(42, s.GetIntSetting("Count"));
             Assert.Equal(9000000000L, s.GetLongSetting("Big"));
-            Assert.Equal(12.5m, s.GetDecimalSetting("Price", style: NumberStyles.Number));
+            Assert.Equal(12.5m, s.GetDecimalSetting("Price"));
             Assert.Equal(TimeSpan.FromMinutes(90), s.GetTimeSpanSetting("Wait"));
             Assert.Equal(new DateTime(2020, 5, 6), s.GetDateTimeSetting("Start"));
             Assert.Equal(2L, s.GetJsonSetting<Dictionary<string, object>>("Json")["Size"]);
@@ -125,6 +125,8 @@ namespace CaldeDor.Tests
 
             Assert.True(strings.SetString("Db", "server=other"));
             Assert.Equal("server=other", SavedValue("add", "name", "Db", "connectionString"));
+            Assert.True(strings.SetString("New", "server=new"));
+            Assert.Equal("server=new", SavedValue("add", "name", "New", "connectionString"));
 
             DraririxConfig.UseCache = true;
             try

@@ -60,6 +60,8 @@ namespace CaldeDor.Tests
             const string sha256 = "BA7816BF8F01CFEA414140DE5DAE2223B00361A396177A9CB410FF61F20015AD";
             Assert.Equal(sha256, Hex(Sha256CryptoHelper.EncryptToSHA("bc", "a")));
             Assert.Equal(sha256, Hex(Sha256CryptoHelper.EncryptToSHA("ab", cBase64, false)));
+            Assert.NotEqual(Sha1CryptoHelper.EncryptToSHA("pæss", "s"), Sha1CryptoHelper.EncryptToSHA("pøss", "s"));
+            Assert.NotEqual(Sha256CryptoHelper.EncryptToSHA("pæss", "s"), Sha256CryptoHelper.EncryptToSHA("pøss", "s"));
 
             var file = new FileInfo(Path.GetTempFileName());
             File.WriteAllText(file.FullName, "abc");
@@ -89,6 +91,7 @@ namespace CaldeDor.Tests
                 log.Error("error {0}", "e");
                 log.Debug("debug");
                 log.Error(new InvalidOperationException("boom"));
+                log.Error(new InvalidOperationException("bad {json}"), "arg");
                 this.TraceMessage("traced", MessageCategory.Error);
                 this.TraceEnterMember();
             }
@@ -101,8 +104,9 @@ namespace CaldeDor.Tests
             Assert.Contains("Information: 0 : info 1", text);
             Assert.Contains("Warning: 0 : warn {x}", text);
             Assert.Contains("Error: 0 : error e", text);
-            Assert.Contains(": debug", text);
+            Assert.Contains("Verbose: 0 : debug", text);
             Assert.Contains("System.InvalidOperationException: boom", text);
+            Assert.Contains("System.InvalidOperationException: bad {json}", text);
             Assert.Contains("\tCoreTests.Logging(). traced", text);
             Assert.Contains("Information: 0 : \t", text);
 
@@ -216,6 +220,12 @@ namespace CaldeDor.Tests
             [Range(1, 10)] public int Quantity { get; set; }
         }
 
+        public class Code : IValidatableObject
+        {
+            [StringLength(2), RegularExpression("a+")] public string Value { get; set; }
+            public IEnumerable<ValidationResult> Validate(ValidationContext context) { yield return new ValidationResult("Whole."); }
+        }
+
         [Fact]
         public void Validation()
         {
@@ -226,6 +236,12 @@ namespace CaldeDor.Tests
             Assert.Contains("Customer", new DraririxValidationException("invalid", result).Errors.Keys);
             Assert.False(ValidationHelper.ValidateEntity(new Order { Customer = "c", Quantity = 1 }).HasError);
             Assert.Null(new DraririxValidationException("invalid", null).Errors);
+
+            var twice = Assert.Single(ValidationHelper.ValidateEntity(new Code { Value = "bbb" }).GetErrors());
+            Assert.Equal("Value", twice.Key);
+            Assert.Contains("maximum length of 2", twice.Value);
+            Assert.Contains("must match", twice.Value);
+            Assert.Equal("Whole.", ValidationHelper.ValidateEntity(new Code { Value = "a" }).GetErrors()[""]);
         }
     }
 }

@@ -137,6 +137,7 @@ namespace CaldeDor.Tests
             Assert.Equal(new DateTime(2020, 10, 1, 0, 30, 0, DateTimeKind.Utc), converted.From);
             Assert.Equal(new DateTime(2020, 3, 1, 1, 30, 0, DateTimeKind.Utc), converted.To);
             Assert.Equal(new DateTime(2020, 1, 1, 9, 0, 0, DateTimeKind.Utc), new Period { To = D(2020, 1, 1, 10) }.ToUniversalTime(zone).To);
+            Assert.Equal(PeriodTypes.Custom, Period.Hour(D(2020, 1, 1, 10)).ToUniversalTime(zone).PeriodType);
         }
 
         [Fact]
@@ -152,6 +153,10 @@ namespace CaldeDor.Tests
             Assert.False(20201340L.TryParseLongDate(out _));
             var fromLong = DateExtensions.FromLongDates(20200102030405L, 1L);
             Assert.Equal(D(2020, 1, 2, 3, 4, 5), fromLong.From);
+            CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+            Assert.Equal("2020-01-02T03:04:05.000000Z", new DateTime(2020, 1, 2, 3, 4, 5, DateTimeKind.Utc).ToTimestamp());
+            Assert.Equal(20200102L, D(2020, 1, 2).ToLongDateTime(true));
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
             Assert.Null(fromLong.To);
             Assert.Equal(D(2019, 11, 2), D(2020, 1, 2).MonthsFromCurrent(2).From);
             Assert.Equal(D(2019, 12, 31), D(2020, 1, 2).DaysFromCurrent(2).From);
@@ -198,6 +203,9 @@ namespace CaldeDor.Tests
             Assert.Equal(D(2021, 1, 3), week.From);
             Assert.Equal(D(2021, 1, 9), week.To);
             Assert.Equal(D(2020, 12, 27), CultureHelper.GetWeekPeriod(2021, 1).From);
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            Assert.Equal(D(2023, 1, 2), CultureHelper.GetWeekPeriod(2023, 1).From);
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Threading.Tasks;
 using CaldeDor.Attributes;
@@ -46,6 +47,14 @@ namespace CaldeDor.Tests
             Assert.Equal("+/8B", stream.ToBase64());
             Assert.Equal("+/8B", bytes.ToBase64());
             Assert.Equal(bytes, "+/8B".FromBase64());
+
+            var zipped = new MemoryStream();
+            using (var zip = new GZipStream(zipped, CompressionMode.Compress, true))
+                zip.Write(bytes, 0, bytes.Length);
+            zipped.Position = 0;
+            Assert.Equal(bytes, new GZipStream(zipped, CompressionMode.Decompress, true).ToBytes());
+            zipped.Position = 0;
+            Assert.Equal("+/8B", new GZipStream(zipped, CompressionMode.Decompress).ToBase64());
         }
 
         [Fact]
@@ -122,6 +131,7 @@ namespace CaldeDor.Tests
             Assert.Equal(7L, "x".TryLong(7));
             Assert.Equal(new DateTime(2020, 1, 2), "2020-01-02".TryDateTime());
             Assert.Equal(Guid.Empty, "x".TryGuid());
+            Assert.Equal(Guid.Empty, ((object)null).TryGuid());
             Assert.Equal(new Guid("11111111-1111-1111-1111-111111111111"), "11111111-1111-1111-1111-111111111111".GetGuid());
             object boxed = "s";
             Assert.Equal("s", boxed.Of<string>());

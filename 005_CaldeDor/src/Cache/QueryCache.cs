@@ -1,4 +1,4 @@
-using System.Collections.Generic;
+using System.Collections.Concurrent;
 
 namespace CaldeDor.Cache
 {
@@ -46,7 +46,7 @@ namespace CaldeDor.Cache
 	        lock (obj)
 	        {
 		        if (!cache.ContainsKey(key))
-			        cache.Add(key, query);
+			        cache.TryAdd(key, query);
 	        }
         }
 
@@ -58,7 +58,7 @@ namespace CaldeDor.Cache
 		/// </summary>
 		private static readonly object obj = new object();
 
-		private static readonly Dictionary<string, string> cache = new Dictionary<string, string>();
+		private static readonly ConcurrentDictionary<string, string> cache = new ConcurrentDictionary<string, string>();
 
         #endregion
     }

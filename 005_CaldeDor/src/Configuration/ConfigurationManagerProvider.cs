@@ -91,7 +91,10 @@ namespace CaldeDor.Configuration
 					break;
 				case ConfigurationSections.ConnectionString:
 					var connectionStrings = cfg.ConnectionStrings;
-					connectionStrings.ConnectionStrings[key].ConnectionString = value;
+					if (connectionStrings.ConnectionStrings[key] != null)
+						connectionStrings.ConnectionStrings[key].ConnectionString = value;
+					else
+						connectionStrings.ConnectionStrings.Add(new ConnectionStringSettings(key, value));
 					break;
 				default:
 					throw new ArgumentOutOfRangeException("section");

@@ -9,7 +9,7 @@ namespace CaldeDor.Cryptography
     {
         public static byte[] EncryptToSHA(string text, string salt, bool encryptSalt = true)
         {
-            var encoding = new ASCIIEncoding();
+            var encoding = new UTF8Encoding();
             var crypto = new SHA1CryptoServiceProvider();
             var fullText = encryptSalt ? encoding.GetBytes(salt + text) : encoding.GetBytes(text).Concat(Convert.FromBase64String(salt)).ToArray();
             return crypto.ComputeHash(fullText);

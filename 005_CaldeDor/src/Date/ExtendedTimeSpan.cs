@@ -70,7 +70,7 @@ namespace CaldeDor.Date
                 throw new ArgumentNullException();
 
             TimeSpan timeSpan;
-            if (System.TimeSpan.TryParse(str, out timeSpan))
+            if (System.TimeSpan.TryParse(str, out timeSpan) && (long)timeSpan.TotalMilliseconds != 0L)
             {
                 span = new ExtendedTimeSpan(timeSpan);
                 return true;

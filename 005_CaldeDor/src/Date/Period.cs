@@ -314,7 +314,8 @@ namespace CaldeDor.Date
             return new Period()
             {
                 From = utcFrom,
-                To = utcTo
+                To = utcTo,
+                PeriodType = PeriodType
             };
         }
 

@@ -17,11 +17,18 @@ namespace CaldeDor.Diagnostics
     {
         public static readonly Func<Type, ILogger> Provider = type => new LoggerTrace();
 
+        /// <summary>
+        /// Trace has no debug-level method, so each listener gets the message as a Verbose event.
+        /// </summary>
         public void Debug(string message, params object[] arguments)
         {
-            if (arguments.Any())
-                Trace.TraceWarning(message, arguments);
-            else Trace.TraceWarning(message);
+            foreach (TraceListener listener in Trace.Listeners)
+            {
+                if (arguments.Any())
+                    listener.TraceEvent(new TraceEventCache(), AppDomain.CurrentDomain.FriendlyName, TraceEventType.Verbose, 0, message, arguments);
+                else listener.TraceEvent(new TraceEventCache(), AppDomain.CurrentDomain.FriendlyName, TraceEventType.Verbose, 0, message);
+                if (Trace.AutoFlush) listener.Flush();
+            }
         }
         public void Info(string message, params object[] arguments)
         {
@@ -43,12 +50,12 @@ namespace CaldeDor.Diagnostics
         }
         /// <summary>
         /// Writes the exception's full ToString text, which holds its type, message and stack
-        /// trace, at error level.
+        /// trace, at error level. Its braces are escaped, so the text is written as it stands.
         /// </summary>
         public void Error(Exception exception, params object[] arguments)
         {
             if (arguments.IsAny())
-                Trace.TraceError(exception.ToString(), arguments);
+                Trace.TraceError(exception.ToString().Replace("{", "{{").Replace("}", "}}"), arguments);
             else Trace.TraceError(exception.ToString());
         }
     }

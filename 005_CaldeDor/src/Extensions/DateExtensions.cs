@@ -31,7 +31,7 @@ namespace CaldeDor.Extensions {
     }
 
     public static string ToTimestamp(this DateTime dt) {
-      return dt.ToUniversalTime().ToString(TimestampWriteFormat);
+      return dt.ToUniversalTime().ToString(TimestampWriteFormat, CultureInfo.InvariantCulture);
     }
 
     /// <summary>
@@ -76,7 +76,7 @@ namespace CaldeDor.Extensions {
     /// Convert DateTime to long (yyyyMMddHHmmss or yyyyMMdd if ignoreTime)
     /// </summary>    
     public static long ToLongDateTime(this DateTime date, bool ignoreTime = false) {
-      return long.Parse(date.ToString(ignoreTime ? ShortDateFormat : LongDateFormat));
+      return long.Parse(date.ToString(ignoreTime ? ShortDateFormat : LongDateFormat, CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
     }
 
     /// <summary>

@@ -160,7 +160,7 @@ namespace CaldeDor.Extensions {
       if (obj is Guid)
         return (Guid)obj;
 
-      return Guid.TryParse(obj.ToString(), out Guid result) ? result : defaultValue;
+      return Guid.TryParse(obj?.ToString(), out Guid result) ? result : defaultValue;
     }
 
     #endregion 'Try'

@@ -16,9 +16,9 @@ namespace CaldeDor.Extensions
             Ensure.Argument.Is(stream.CanRead, nameof(stream));
             if (stream.CanSeek)
                 stream.Seek(0, SeekOrigin.Begin);
-            var bytes = new byte[stream.Length];
-            stream.Read(bytes, 0, bytes.Length);
-            return bytes;
+            var bytes = new MemoryStream();
+            stream.CopyTo(bytes);
+            return bytes.ToArray();
         }
         public static string ToBase64(this byte[] byteArray)
         {
@@ -32,9 +32,9 @@ namespace CaldeDor.Extensions
             Ensure.Argument.Is(stream.CanRead, nameof(stream));
             if (stream.CanSeek)
                 stream.Seek(0, SeekOrigin.Begin);
-            var bytes = new byte[stream.Length];
-            stream.Read(bytes, 0, bytes.Length);
-            return Convert.ToBase64String(bytes);
+            var bytes = new MemoryStream();
+            stream.CopyTo(bytes);
+            return Convert.ToBase64String(bytes.ToArray());
         }
 
         public static byte[] FromBase64(this string str)

@@ -58,8 +58,8 @@ namespace CaldeDor.Globalization
             var baseDate = new DateTime(year, 1, 1);
             // Example: with Monday (1) as the first weekday and a year that starts on a Thursday
             // (4), addition is -3, which steps back into the previous year. A year starting on a
-            // Sunday (0) gives +1.
-            var addition = (int)CultureInfo.CurrentCulture.DateTimeFormat.FirstDayOfWeek - (int)baseDate.DayOfWeek; //subtract to reach first day of first week
+            // Sunday (0) gives -6.
+            var addition = -(((int)baseDate.DayOfWeek - (int)CultureInfo.CurrentCulture.DateTimeFormat.FirstDayOfWeek + 7) % 7); //subtract to reach first day of first week
             var dateOfFirstFirstWeekDay = baseDate.AddDays(addition);
 
             int week = CultureInfo.CurrentCulture.Calendar.GetWeekOfYear(baseDate, CultureInfo.CurrentCulture.DateTimeFormat.CalendarWeekRule, CultureInfo.CurrentCulture.DateTimeFormat.FirstDayOfWeek);

@@ -17,7 +17,9 @@ namespace CaldeDor.Validation
 
         public Dictionary<string, string> GetErrors()
         {
-            return Errors.ToDictionary(vr => vr.MemberNames.First(), vr => vr.ErrorMessage);
+            // Errors of one member are joined; an error of the whole entity has the key "".
+            return Errors.GroupBy(vr => vr.MemberNames.FirstOrDefault() ?? string.Empty)
+                .ToDictionary(g => g.Key, g => string.Join(" ", g.Select(vr => vr.ErrorMessage)));
         }
     }
 }
