@@ -7,7 +7,7 @@ namespace CaldeDor.Services.SignalR
     public abstract class TickerBase
     {
         private readonly Timer _timer;
-        private readonly object _update = new object();
+        private readonly object _updateLock = new object();
         private volatile bool _updating;
 
         protected TickerBase(IHubConnectionContext<dynamic> clients)
@@ -43,7 +43,7 @@ namespace CaldeDor.Services.SignalR
         {
             // A tick that comes while an update holds this lock is skipped, so only one
             // GetAndSendData runs at a time.
-            if (!System.Threading.Monitor.TryEnter(_update))
+            if (!System.Threading.Monitor.TryEnter(_updateLock))
             {
                 return;
             }
@@ -68,7 +68,7 @@ namespace CaldeDor.Services.SignalR
             }
             finally
             {
-                System.Threading.Monitor.Exit(_update);
+                System.Threading.Monitor.Exit(_updateLock);
             }
         }
 

@@ -93,10 +93,10 @@ namespace CaldeDor
             Ensure.Argument.NotNull(result, nameof(result));
             Ensure.Argument.NotNull(errorFunc, nameof(errorFunc));
             // The cast serves as the test and also gives errorFunc the typed exceptional result.
-            var excepText = result as IExceptionOperationResult;
-            if (excepText == null)
+            var exceptionResult = result as IExceptionOperationResult;
+            if (exceptionResult == null)
                 return result;
-            return errorFunc(excepText);
+            return errorFunc(exceptionResult);
         }
     }
 }

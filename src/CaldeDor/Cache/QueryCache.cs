@@ -43,7 +43,7 @@ namespace CaldeDor.Cache
 	        if (cache.ContainsKey(key))
 		        return;
 
-	        lock (obj)
+	        lock (cacheLock)
 	        {
 		        if (!cache.ContainsKey(key))
 			        cache.TryAdd(key, query);
@@ -56,7 +56,7 @@ namespace CaldeDor.Cache
 		/// <summary>
 		/// Used for lock
 		/// </summary>
-		private static readonly object obj = new object();
+		private static readonly object cacheLock = new object();
 
 		private static readonly ConcurrentDictionary<string, string> cache = new ConcurrentDictionary<string, string>();
 

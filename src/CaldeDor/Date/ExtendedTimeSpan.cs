@@ -77,11 +77,11 @@ namespace CaldeDor.Date
             }
 
             int count;
-            char identity;
+            char unit;
 
-            if (ParseNum(str, out count, out identity))
+            if (ParseNum(str, out count, out unit))
             {
-                switch (identity)
+                switch (unit)
                 {
                     case 'm':
                         span = new ExtendedTimeSpan(count);
@@ -93,9 +93,9 @@ namespace CaldeDor.Date
             return false;
         }
 
-        private static bool ParseNum(string str, out int count, out char identity)
+        private static bool ParseNum(string str, out int count, out char unit)
         {
-            identity = char.ToLower(str.Last());
+            unit = char.ToLower(str.Last());
             var numberString = str.Substring(0, str.Length - 1);
 
             return int.TryParse(numberString, out count) && count > 0;

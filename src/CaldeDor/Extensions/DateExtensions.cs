@@ -88,7 +88,7 @@ namespace CaldeDor.Extensions {
       }
       TimeSpan timeSpan = to.Subtract(from);
       double secs = timeSpan.TotalSeconds;
-      double mints = secs / 60;
+      double mins = secs / 60;
 
       if (secs < 5)
         return "Just now";
@@ -99,44 +99,44 @@ namespace CaldeDor.Extensions {
       if (secs < 120)
         return "A minute ago";
 
-      if (mints < 60)
-        return Math.Floor(mints) + " minutes ago";
+      if (mins < 60)
+        return Math.Floor(mins) + " minutes ago";
 
-      if (mints < 120)
+      if (mins < 120)
         return "An hour ago";
 
-      if (mints < 1440) {
-        int hrs = (int)Math.Floor(mints / 60);
+      if (mins < 1440) {
+        int hrs = (int)Math.Floor(mins / 60);
         return hrs + " hours ago";
       }
 
-      if (mints < 2880)
+      if (mins < 2880)
         return "Yesterday";
 
-      if (mints < 10080) {
-        int days = (int)Math.Floor(mints / 1440);
+      if (mins < 10080) {
+        int days = (int)Math.Floor(mins / 1440);
         return days + " days ago";
       }
 
-      if (mints < 20160)
+      if (mins < 20160)
         return "Last week";
 
-      if (mints < 44640) {
-        int wks = (int)Math.Floor(mints / 10080);
+      if (mins < 44640) {
+        int wks = (int)Math.Floor(mins / 10080);
         return wks + " weeks ago";
       }
 
-      if (mints < 87840)
+      if (mins < 87840)
         return "Last month";
 
-      if (mints < 525960) {
-        int ms = (int)Math.Floor(mints / 43200);
-        return ms + " months ago";
+      if (mins < 525960) {
+        int months = (int)Math.Floor(mins / 43200);
+        return months + " months ago";
       }
-      if (mints < 1052640)
+      if (mins < 1052640)
         return "Last year";
 
-      int yrs = (int)Math.Floor(mints / 525600);
+      int yrs = (int)Math.Floor(mins / 525600);
       return yrs + " years ago";
     }
 
