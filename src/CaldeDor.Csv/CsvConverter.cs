@@ -36,7 +36,7 @@ namespace CaldeDor.Csv
                 }
                 else if (s.Contains(',') || s.Contains('"'))
                 {
-                    return "\"" + o.ToString().Replace("\"", "\"\"") + "\"";
+                    return "\"" + s.Replace("\"", "\"\"") + "\"";
                 }
                 else
                 {

@@ -58,7 +58,7 @@ namespace CaldeDor.Csv
         {
             var values = ReadLine();
             var fields = new Dictionary<string,string>();
-            for(int i=0;i<this.columnNames.Count();i++)
+            for(int i=0;i<this.columnNames.Length;i++)
             {
                 fields.Add(this.columnNames[i],i<values.Length?values[i]:null);
             }

@@ -82,8 +82,7 @@ namespace CaldeDor.Dataspace
             {
                 dimensions = csv.ColumnNames.ToArray();
 
-                var result = csv.ReadAll();
-                return result.ToArray();
+                return csv.ReadAll().ToArray();
             }
         }
 
@@ -182,13 +181,12 @@ namespace CaldeDor.Dataspace
         /// </returns>
         public static IEnumerable<DataPoint> Group(this IEnumerable<DataPoint> points, Action<DataPoint, IEnumerable<DataPoint>> aggregate, params string[] dimensions)
         {
-            var groups = points.GroupBy(dp => dp[dimensions], CoordinatesComparer.Default)
+            return points.GroupBy(dp => dp[dimensions], CoordinatesComparer.Default)
                 .Select(g => {
                     var ret = new DataPoint(g.Key);
                     aggregate(ret, g);
                     return ret;
                 });
-            return groups;
         }
 
         /// <summary>
@@ -235,7 +233,7 @@ namespace CaldeDor.Dataspace
 
         #region Join Data
 
-        private static CaldeDor.Csv.CsvConverter csvConverter = new CsvConverter();
+        private static CsvConverter csvConverter = new CsvConverter();
 
         /// <summary>
         /// Inner joins the specified points.
@@ -310,8 +308,7 @@ namespace CaldeDor.Dataspace
                 return null;
             }
 
-            var dataPoint = new DataPoint(ToCoordinates(json));
-            return dataPoint;
+            return new DataPoint(ToCoordinates(json));
         }
 
         public static IEnumerable<Coordinate> ToCoordinates(this string json)
@@ -366,9 +363,7 @@ namespace CaldeDor.Dataspace
 
             var dictionary = dataPoint.Coordinates.ToDictionary(k => k.Dimension, v => v.Value);
 
-            var json = Newtonsoft.Json.JsonConvert.SerializeObject(dictionary);
-
-            return json;
+            return JsonConvert.SerializeObject(dictionary);
         }
         #endregion
 

@@ -85,9 +85,7 @@ namespace CaldeDor
         /// <returns>Version in text that assembly type contains. </returns>
         public static string GetVersion(Type type)
         {
-            AssemblyName assemblyName = Assembly.GetAssembly(type).GetName();
-            string version = assemblyName.Version.ToString();
-            return version;
+            return Assembly.GetAssembly(type).GetName().Version.ToString();
         }
 
     }

@@ -32,8 +32,7 @@ namespace CaldeDor
         {
             try
             {
-                var result = func();
-                return result;
+                return func();
             }
             catch (Exception e)
             {

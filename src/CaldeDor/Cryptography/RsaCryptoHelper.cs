@@ -37,8 +37,7 @@ namespace CaldeDor.Cryptography
         public static byte[] Encrypt(string text)
         {
             RSACryptoServiceProvider cryptoProvider = GetCryptoProvider("puk.xml");
-            byte[] encryptedBytes = cryptoProvider.Encrypt(Encoding.Unicode.GetBytes(text), false);
-            return encryptedBytes;
+            return cryptoProvider.Encrypt(Encoding.Unicode.GetBytes(text), false);
         }
 
         /// <summary>
@@ -66,8 +65,7 @@ namespace CaldeDor.Cryptography
                 originalConnectionString += ";";
 
             byte[] passwordBytes = System.Convert.FromBase64String(hashedPassword);
-            string decodedConnectionString = originalConnectionString + "pwd=" + Decrypt(passwordBytes);
-            return decodedConnectionString;
+            return originalConnectionString + "pwd=" + Decrypt(passwordBytes);
         }
     }
 }

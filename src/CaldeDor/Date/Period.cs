@@ -292,7 +292,7 @@ namespace CaldeDor.Date
                 if (fromTimeZone.IsAmbiguousTime(from))
                     utcFrom = DateTime.SpecifyKind(from.Add(-fromTimeZone.GetAmbiguousTimeOffsets(from).Max()), DateTimeKind.Utc);
                 else
-                    utcFrom = TimeZoneInfo.ConvertTimeToUtc(@from, fromTimeZone);
+                    utcFrom = TimeZoneInfo.ConvertTimeToUtc(from, fromTimeZone);
             }
 
             if (To != null)

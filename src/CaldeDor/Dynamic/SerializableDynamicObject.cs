@@ -80,7 +80,7 @@ namespace CaldeDor.Dynamic
             var mi = _objType.GetMethod("GetValue", BindingFlags.Public | BindingFlags.Instance);
             // Builds a call of GetValue on the target cast to its runtime type. For example,
             // reading d.Total on an instance of type T becomes ((T)d).GetValue("Total").
-            var pCall = System.Linq.Expressions.Expression.Call(System.Linq.Expressions.Expression.Convert(expression, this._objType), mi, propName);
+            var pCall = System.Linq.Expressions.Expression.Call(System.Linq.Expressions.Expression.Convert(expression, _objType), mi, propName);
             // The member name is baked in as a constant, and the type restriction lets the binder
             // reuse this rule for later instances of the same runtime type.
             return new DynamicMetaObject(pCall, BindingRestrictions.GetTypeRestriction(expression, _objType));
@@ -100,8 +100,7 @@ namespace CaldeDor.Dynamic
 
         public override IEnumerable<string> GetDynamicMemberNames()
         {
-            var saso = (SerializableDynamicObject)Value;
-            return saso.GetDynamicMemberNames();
+            return ((SerializableDynamicObject)Value).GetDynamicMemberNames();
         }
     }
 }

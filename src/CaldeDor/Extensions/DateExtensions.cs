@@ -41,12 +41,10 @@ namespace CaldeDor.Extensions {
     /// <param name="dt"></param>
     /// <returns></returns>
     public static bool TryParseTimestamp(string s, out DateTime dt) {
-      bool success = DateTime.TryParseExact(
+      return DateTime.TryParseExact(
               s, new[] { TimestampReadFormat },
               CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal,
               out dt);
-      
-      return success;
     }
 
     /// <summary>
@@ -67,9 +65,8 @@ namespace CaldeDor.Extensions {
     /// Return default, if longDate not valid date.
     /// </summary>
     public static bool TryParseLongDate(this long longDate, out DateTime dt, DateTimeStyles dateStyle = DateTimeStyles.AdjustToUniversal) {
-      var success = DateTime.TryParseExact(longDate.ToString(CultureInfo.InvariantCulture),
+      return DateTime.TryParseExact(longDate.ToString(CultureInfo.InvariantCulture),
         new[] { LongDateFormat, ShortDateFormat }, CultureInfo.InvariantCulture, dateStyle, out dt);
-      return success;
     }
 
     /// <summary>

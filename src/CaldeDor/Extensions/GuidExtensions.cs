@@ -12,7 +12,7 @@ namespace CaldeDor.Extensions
     public static class GuidExtensions
     {
         //converts GUID to HashKey
-        public static string ToHash(this System.Guid guid)
+        public static string ToHash(this Guid guid)
         {
             // A GUID's 16 bytes encode to 24 base64 characters, and the last two are always '=='.
             // Taking the first 22 drops exactly that padding.
@@ -37,7 +37,7 @@ namespace CaldeDor.Extensions
         /// </summary>
         public static Guid GenerateComb()
         {
-            byte[] guidArray = System.Guid.NewGuid().ToByteArray();
+            byte[] guidArray = Guid.NewGuid().ToByteArray();
             DateTime baseDate = new DateTime(1900, 1, 1);
             DateTime now = DateTime.Now;
             // Get the days and milliseconds which will be used to build the byte string   
@@ -66,7 +66,7 @@ namespace CaldeDor.Extensions
 
         public static string GuidShortcode()
         {
-            var g = System.Guid.NewGuid().ToByteArray();
+            var g = Guid.NewGuid().ToByteArray();
             // Multiplies together every byte plus one, starting from 1, so no factor is ever zero.
             var sum = g.Aggregate(seed: 1L, func: (current, b) => current * (b + 1));
 

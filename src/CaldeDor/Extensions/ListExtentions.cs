@@ -85,7 +85,7 @@ namespace CaldeDor.Extensions {
     }
 
     private const Int32 M1_32 =  1431655765;   
-    private const Int32 M2_32 = unchecked((Int32)858993459);
+    private const Int32 M2_32 = 858993459;
     private const Int32 M3_32 = 252645135;
     private const Int32 M4_32 = 16843009;
     private const Int64 M1_64 = 6148914691236517205L;

@@ -55,11 +55,7 @@ namespace CaldeDor.Extensions {
     }
 
     public static Int32 DjbHash(params object[] input) {
-      Int32 hash = HashSeed;
-
-      hash = input.Where(t => t != null).Aggregate(hash, (current, t) => (current * HashSeed) ^ t.GetHashCode());
-
-      return hash;
+      return input.Where(t => t != null).Aggregate(HashSeed, (current, t) => (current * HashSeed) ^ t.GetHashCode());
     }
     #endregion
 
@@ -188,8 +184,7 @@ namespace CaldeDor.Extensions {
     /// </summary>
     public static Attribute GetAttribute(this ICustomAttributeProvider provider, Type type, bool inherit = false,
         int index = 0) {
-      bool isDefined = provider.IsDefined(type, inherit);
-      if (!isDefined)
+      if (!provider.IsDefined(type, inherit))
         return null;
 
       object[] attributes = provider.GetCustomAttributes(type, inherit);

@@ -27,8 +27,7 @@ namespace CaldeDor.Serialization
             using (var ms = new MemoryStream())
             {
                 serializer.WriteObject(ms, entity);
-                string json = Encoding.UTF8.GetString(ms.ToArray());
-                return json;
+                return Encoding.UTF8.GetString(ms.ToArray());
             }
         }
 
@@ -39,8 +38,7 @@ namespace CaldeDor.Serialization
             using (var ms = new MemoryStream(Encoding.UTF8.GetBytes(data)))
             {
                 // The cast throws when the object read from the data is not a T.
-                var result = ((T)serializer.ReadObject(ms));
-                return result;
+                return (T)serializer.ReadObject(ms);
             }
         }
     }

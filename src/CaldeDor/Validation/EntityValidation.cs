@@ -30,9 +30,7 @@ namespace CaldeDor.Validation {
     }
   }
 
-  public class 
-  
-    EntityValidator<T> where T : class {
+  public class EntityValidator<T> where T : class {
     public EntityValidationResult Validate(T entity) {
            List<ValidationResult> validationList = new List<ValidationResult>();
 
