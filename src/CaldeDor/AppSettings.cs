@@ -19,7 +19,7 @@ namespace CaldeDor
         /// </summary>
         public bool IsDevelopment
         {
-            get { return GetBoolSetting("IsDevelopment"); }
+            get { return GetBoolSetting(GlobalConstants.ConfigurationKeys.IsDevelopment); }
         }
 
         /// <summary>
@@ -27,7 +27,7 @@ namespace CaldeDor
         /// </summary>
         public Guid SystemUser
         {
-            get { return GetGuidSetting("SystemUser"); }
+            get { return GetGuidSetting(GlobalConstants.ConfigurationKeys.SystemUser); }
         }
 
         /// <summary>
@@ -35,7 +35,7 @@ namespace CaldeDor
         /// </summary>
         public string SystemID
         {
-            get { return GetStringSetting("SystemID", ""); }
+            get { return GetStringSetting(GlobalConstants.ConfigurationKeys.SystemID, ""); }
         }
 
         #region Get*Setting Methods

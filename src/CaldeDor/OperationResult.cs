@@ -21,7 +21,7 @@ namespace CaldeDor
         /// Computed from Status and left out of the data contract, so it is never serialized.
         /// </summary>
         [IgnoreDataMember]
-        public virtual bool IsSuccess => Status == 0;
+        public virtual bool IsSuccess => Status == GlobalConstants.Success;
 
         public override string ToString()
         {

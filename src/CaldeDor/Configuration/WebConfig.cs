@@ -17,7 +17,7 @@ namespace CaldeDor.Configuration
 		{
 			get
 			{
-				return (ConfigurationManager.AppSettings["IsDevelopment"] ?? "false").ToLower() == "true";
+				return (ConfigurationManager.AppSettings[GlobalConstants.ConfigurationKeys.IsDevelopment] ?? "false").ToLower() == "true";
 			}
 		}
 

@@ -11,7 +11,7 @@ namespace CaldeDor.Cryptography
     {
         public static string GetStringFromResource(string resourcefileName)
         {
-            var filePath = "CaldeDor.Resources." + resourcefileName;
+            var filePath = GlobalConstants.EmbededResources + resourcefileName;
             var r = new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream(filePath));
             var fileStr = r.ReadToEnd();
             r.Close();
@@ -36,7 +36,7 @@ namespace CaldeDor.Cryptography
         /// <param name="text">The text.</param>
         public static byte[] Encrypt(string text)
         {
-            RSACryptoServiceProvider cryptoProvider = GetCryptoProvider("puk.xml");
+            RSACryptoServiceProvider cryptoProvider = GetCryptoProvider(GlobalConstants.Security.Puk);
             return cryptoProvider.Encrypt(Encoding.Unicode.GetBytes(text), false);
         }
 
@@ -46,7 +46,7 @@ namespace CaldeDor.Cryptography
         /// <param name="encryptedBytes">The encrypted bytes.</param>        
         public static string Decrypt(byte[] encryptedBytes)
         {
-            RSACryptoServiceProvider cryptoProvider = GetCryptoProvider("prk.xml");
+            RSACryptoServiceProvider cryptoProvider = GetCryptoProvider(GlobalConstants.Security.Prk);
             byte[] decryptedBytes = cryptoProvider.Decrypt(encryptedBytes, false);
             return Encoding.Unicode.GetString(decryptedBytes);
         }

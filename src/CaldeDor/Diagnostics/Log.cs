@@ -66,12 +66,12 @@ namespace CaldeDor.Diagnostics
     {
         public static LogLevel LogLevel(this AppSettings settings)
         {
-            return settings.GetEnumSetting("logLevel", Diagnostics.LogLevel.Unspecified);
+            return settings.GetEnumSetting(GlobalConstants.ConfigurationKeys.LogLevel, Diagnostics.LogLevel.Unspecified);
         }
 
         public static string LogPath(this AppSettings settings)
         {
-            return settings.GetStringSetting("logPath");
+            return settings.GetStringSetting(GlobalConstants.ConfigurationKeys.LogPath);
         }
     }
 }
