@@ -15,7 +15,7 @@ namespace CaldeDor.Dataspace
         /// <value>
         /// The default comparer.
         /// </value>
-        public static CoordinatesComparer Default
+        public static new CoordinatesComparer Default
         {
             get { return defaultComparer; }
         }
