@@ -29,12 +29,7 @@ namespace CaldeDor.Extensions
 
         public static string ToBase64(this Stream stream)
         {
-            Ensure.Argument.Is(stream.CanRead, nameof(stream));
-            if (stream.CanSeek)
-                stream.Seek(0, SeekOrigin.Begin);
-            var bytes = new MemoryStream();
-            stream.CopyTo(bytes);
-            return Convert.ToBase64String(bytes.ToArray());
+            return Convert.ToBase64String(stream.ToBytes());
         }
 
         public static byte[] FromBase64(this string str)
